@@ -1,0 +1,7 @@
+/// <summary>
+/// Детёныш
+/// </summary>
+public class ChildAbility : Ability
+{
+    public GetChildsAbility parent;
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Выносливость: тратится на ускорение бега
+/// </summary>
+public class Endurance : StatAbility { }

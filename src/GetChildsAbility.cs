@@ -1,0 +1,7 @@
+/// <summary>
+/// Детёныши животного
+/// </summary>
+public class GetChildsAbility : Ability
+{
+    public int childsCount;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Передвижение
+/// </summary>
+public class MoveAbility : Ability
+{
+    public float speedMultiplyer = 1;
+}
