@@ -14,6 +14,8 @@ string line;
 while ((line = Console.ReadLine()) != null)
 {
     var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+    if (words.Length == 0)
+        continue;
     var s = Scene.Current;
     try
     {
@@ -23,7 +25,7 @@ while ((line = Console.ReadLine()) != null)
             case "open": s.shop.OnOpen(); break;
             case "upgrade": s.rows[int.Parse(words[1])].Buy(); break;
             case "money": s.testPanel.AddMoney(int.Parse(words[1])); break;
-            case "refill": s.testPanel.Refill(words[1] == "health" ? s.health : words[1] == "endurance" ? s.endurance : null); break;
+            case "refill": s.testPanel.Refill(words[1] switch { "health" => s.health, "endurance" => s.endurance, _ => throw new FormatException() }); break;
             case "clear": s.testPanel.ClearPlayerPrefs(); Engine.RunFrame(); break;
             case "sprint" when words[1] == "down": s.sprintButton.OnPointerDown(new PointerEventData()); break;
             case "sprint" when words[1] == "up": s.sprintButton.OnPointerUp(new PointerEventData()); break;
@@ -36,7 +38,7 @@ while ((line = Console.ReadLine()) != null)
         }
         Console.WriteLine(Scene.Current.Status());
     }
-    catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is NullReferenceException)
+    catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
     {
         Console.WriteLine("unknown command: " + line);
     }
