@@ -19,9 +19,10 @@ namespace LANRIDOR
         /// <summary>Reads sheetsFolder/sheetId/sheetName.csv: a header row naming T's fields, then one T a row; null when there is no such sheet.</summary>
         public static T[] ReadSheet<T>(string sheetId, string sheetName) where T : new()
         {
-            if (sheetId == null || !File.Exists(Path.Combine(sheetsFolder, sheetId, sheetName + ".csv")))
+            string path = Path.Combine(sheetsFolder, sheetId ?? "", sheetName + ".csv");
+            if (sheetId == null || !File.Exists(path))
                 return null;
-            var lines = File.ReadAllLines(Path.Combine(sheetsFolder, sheetId, sheetName + ".csv")).Where(l => l.Trim() != "").ToArray();
+            var lines = File.ReadAllLines(path).Where(l => l.Trim() != "").ToArray();
             var fields = lines[0].Split(',').Select(header => typeof(T).GetField(header.Trim())).ToArray();
             return lines.Skip(1).Select(line =>
             {

@@ -183,7 +183,7 @@ namespace UnityEngine
     }
 
     [Flags]
-    public enum RigidbodyConstraints { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePositionZ = 4, FreezeRotation = 8 }
+    public enum RigidbodyConstraints { FreezePositionX = 1, FreezePositionY = 2, FreezePositionZ = 4, FreezeRotation = 8 }
 
     public class Animator : Component
     {
