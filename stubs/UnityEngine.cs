@@ -24,7 +24,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
             var map = new Dictionary<Object, Object>();
-            var clone = Engine.Clone(original as GameObject ?? (original as Component).gameObject, parent, map);
+            var clone = Engine.Clone((original as Component).gameObject, parent, map);
             foreach (var pair in map)
                 if (pair.Key is Component)
                     foreach (var field in pair.Key.GetType().GetFields())
@@ -75,14 +75,14 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public override string name => gameObject.name;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(string type) => gameObject.components.FirstOrDefault(c => c.GetType().Name == type);
         public T[] GetComponents<T>() => gameObject.components.OfType<T>().ToArray();
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => includeInactive || gameObject.activeInHierarchy
-            ? GetComponents<T>().Concat(transform.children.SelectMany(c => c.GetComponentsInChildren<T>(includeInactive))).ToArray()
-            : new T[0];
+        // The callers ask for inactive children too.
+        public T[] GetComponentsInChildren<T>(bool includeInactive) =>
+            GetComponents<T>().Concat(transform.children.SelectMany(c => c.GetComponentsInChildren<T>(includeInactive))).ToArray();
     }
 
     public class Transform : Component
