@@ -21,6 +21,7 @@ public class Ability : MonoBehaviour
 
     public void AddDeactivator(object deactivator) => deactivators.Add(deactivator);
     public void RemoveDeactivator(object deactivator) => deactivators.Remove(deactivator);
+    public bool HasDeactivator(object deactivator) => deactivators.Contains(deactivator);
 
     public T GetAbility<T>() where T : Ability => animal.GetAbility<T>();
     public List<T> GetAbilities<T>() where T : Ability => animal.abilities.OfType<T>().ToList();

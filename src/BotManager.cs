@@ -122,6 +122,7 @@ public class BotManager : MonoBehaviour {
 				bots.Add (bot);
 				bot.spawnPoint = point;
 				spawnedTransforms.Add (point);
+				botPoints.Remove (point);
 				spawned++;
 			}
 
@@ -158,9 +159,8 @@ public class BotManager : MonoBehaviour {
 					bot.spawnPoint = randomPoint;
 					spawnedTransforms.Add (randomPoint);
 					spawnedCount++;
+					botPoints.RemoveAt (randomIndex); //Удаление использованой точки спавна чтобы не было накладывания ботов друг на друга
 				}
-
-				botPoints.RemoveAt (randomIndex); //Удаление использованой точки спавна чтобы не было накладывания ботов друг на друга
 
 				i++;
 				// Yields after respawnSpeed + 1 attempts, which is 11 with the default 10. This
@@ -181,7 +181,7 @@ public class BotManager : MonoBehaviour {
 	void CheckBot (GameObject bot) {
 		float sqrDistance = (player.position - bot.transform.position).sqrMagnitude;
 		if (sqrDistance > sqrMaxBotDistance) {
-			botPoints.Add (bot.GetComponent<Bot> ().spawnPoint);
+			// The bot's OnDestroy frees its point through RemoveBot.
 			Destroy (bot);
 		}
 	}

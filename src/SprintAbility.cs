@@ -48,7 +48,7 @@ public class SprintAbility : PassiveAbility
 
     public void Enable()
     {
-        if (!active && endurance.Value > 0)
+        if (HasDeactivator(this) && endurance.Value > 0)
         {
             RemoveDeactivator(this);
 
@@ -63,7 +63,7 @@ public class SprintAbility : PassiveAbility
 
     public void Disable()
     {
-        if (active)
+        if (!HasDeactivator(this))
         {
             AddDeactivator(this);
 

@@ -130,12 +130,19 @@ public class GameTests
     }
 
     [Fact]
-    public void BotsSpawnOnlyStrictlyInsideTheRingAndARemovedBotFreesItsPoint()
+    public void BotsSpawnOnlyStrictlyInsideTheRingOnePerPointAndARemovedBotFreesItsPoint()
     {
         var s = Load();
         s.botManager.maxActiveBots = 10000;
-        Frames(1);
-        Assert.NotEmpty(s.botManager.bots);
+        Frames(20);
+        s.player.transform.position = new Vector3(10000, 0, 0);
+        Frames(250);
+        Assert.Empty(s.botManager.bots);
+        s.player.transform.position = new Vector3(0, 0, 0);
+        Frames(250);
+        var points = s.botManager.bots.Select(bot => bot.spawnPoint).ToList();
+        Assert.NotEmpty(points);
+        Assert.Equal(points.Count, points.Distinct().Count());
         Assert.All(s.botManager.bots, bot => Assert.True(InRing(bot, s)));
 
         var removed = s.botManager.bots[0];
@@ -267,6 +274,14 @@ public class GameTests
         s.sprint.Disable();
         s.sprint.Disable();
         Assert.Equal(1, s.move.speedMultiplyer, 3);
+
+        s.health.ApplyDamage(1000);
+        s.sprint.Enable();
+        s.sprint.Enable();
+        s.sprint.Disable();
+        s.health.Resurrect();
+        Assert.Equal(1, s.move.speedMultiplyer, 3);
+        Assert.False(s.sprint.active);
     }
 
     [Fact]
