@@ -80,17 +80,17 @@ public class CloudHelper : MonoBehaviour {
 			
 			// Existing rewards are updated by name and unknown names are appended. A name repeated
 			// in the sheet is appended once, then overwritten, so the last row wins.
-			foreach(var cloudRewad in rewardCloudData)
+			foreach(var cloudReward in rewardCloudData)
 			{
-				var reward = rewards.Find(o => o.name.Equals(cloudRewad.name));
+				var reward = rewards.Find(o => o.name.Equals(cloudReward.name));
 				
 				if (reward != null)
 				{
-					reward.value = cloudRewad.value;
+					reward.value = cloudReward.value;
 				}
 				else
 				{
-					rewards.Add(new GameRewardsController.Reward(cloudRewad.name, cloudRewad.value));
+					rewards.Add(new GameRewardsController.Reward(cloudReward.name, cloudReward.value));
 				}
 			}
 		}
