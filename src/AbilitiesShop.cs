@@ -124,7 +124,7 @@ public class AbilitiesShop : ShopPanel
         foreach (BuyableAbility ability in buyableAbilities)
         {
             // Any nonzero saved value counts as bought.
-            ability.bought = PlayerPrefs.GetInt(AbilityName(ability.ability, selectedSkin) + "_bought") == 0 ? false : true;
+            ability.bought = PlayerPrefs.GetInt(AbilityName(ability.ability, selectedSkin) + "_bought") != 0;
             if (!ability.bought)
                 ability.ability.AddDeactivator(this);
         }
@@ -153,9 +153,8 @@ public class AbilitiesShop : ShopPanel
         // price is indexed by the current level, so levelsPrices needs at least that many entries.
         if (abilityObj.level < (baseUpgrade ? skin.maxValue : ability.levelsPrices.Length))
         {
-            int level = abilityObj.level;
             // Nothing changes or is saved when Buy returns false.
-            if (GameManager.Instance.Buy(ability.levelsPrices[level]))
+            if (GameManager.Instance.Buy(ability.levelsPrices[abilityObj.level]))
             {
                 GBNHZshow.Instance.Show("upgrade");
                 abilityObj.level++;

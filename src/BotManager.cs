@@ -133,7 +133,7 @@ public class BotManager : MonoBehaviour {
 		for (int i = 0; i < allysCount; i++) {
 			// Allies are not added to bots, so CheckBot never removes them.
 			var point = allysPoints.RandomItem();
-			var ally = Instantiate (GamePrefabs.Instance.allys.RandomItem (), point.position.RandomizeXZ(2f), point.rotation, botContainer);
+			Instantiate (GamePrefabs.Instance.allys.RandomItem (), point.position.RandomizeXZ(2f), point.rotation, botContainer);
 		}
 	}
 	
