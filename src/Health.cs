@@ -133,11 +133,11 @@ public class Health : StatAbility
 
                 if (allyAbility.isAlly)
                 {
-                    GetAllysAbility ally = Player.Instance.GetAbility<GetAllysAbility>();
+                    GetAllysAbility playerAllies = Player.Instance.GetAbility<GetAllysAbility>();
 
-                    ally.allies.Remove(allyAbility);
-                    ally.alliesCount--;
-                    PlayerPrefs.SetInt("alliesCount", ally.alliesCount);
+                    playerAllies.allies.Remove(allyAbility);
+                    playerAllies.alliesCount--;
+                    PlayerPrefs.SetInt("alliesCount", playerAllies.alliesCount);
                 }
             }
             
