@@ -33,7 +33,8 @@ public class GameTests
     static bool InRing(Bot bot, Scene s)
     {
         float sqrDistance = (bot.transform.position - s.player.transform.position).sqrMagnitude;
-        return sqrDistance > 100 * 100 && sqrDistance < 150 * 150;
+        float min = s.botManager.minBotSpawnDistance, max = s.botManager.maxBotSpawnDistance;
+        return sqrDistance > min * min && sqrDistance < max * max;
     }
 
     [Fact]
